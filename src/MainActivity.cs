@@ -1,0 +1,13 @@
+using Android.App;
+using Android.Content.PM;
+
+namespace PenguinBat;
+
+/// <summary>
+/// Listing these configuration changes keeps Android from recreating the activity on rotation or
+/// resize, so the game state survives.
+/// </summary>
+[Activity(Theme = "@style/Maui.SplashTheme", MainLauncher = true, LaunchMode = LaunchMode.SingleTop, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize | ConfigChanges.Density)]
+public class MainActivity : MauiAppCompatActivity
+{
+}
