@@ -717,8 +717,9 @@ public sealed class GameRenderer
         canvas.DrawText(distanceText, width - 22 + 2, 44, textOutline);
         canvas.DrawText(distanceText, width - 22, 42, textInside);
 
-        // The tap prompt appears only before the swing, in the Ready and RunningUp phases.
-        if (data.Phase is GamePhase.Ready or GamePhase.RunningUp)
+        // The tap prompt appears only before the swing, in the WaitingFirstTap and PenguinFalling
+        // phases.
+        if (data.Phase is GamePhase.WaitingFirstTap or GamePhase.PenguinFalling)
         {
             using var promptOutline = CreateTextPaint(34, new SKColor(247, 211, 84), SKTextAlign.Center, true);
             using var promptInside = CreateTextPaint(34, SKColors.Black, SKTextAlign.Center, true);
