@@ -28,11 +28,13 @@ public partial class MainPage : ContentPage
         base.OnAppearing();
         _pageActive = true;
         // Music may not be loaded yet on first appearance; this continuation starts it once
-        // loading ends, and the direct call below covers later appearances.
-        AudioManager.InitializeAsync().ContinueWith(_ =>
+        // loading ends, on the UI thread and only if the page is still shown, and the direct call
+        // below covers later appearances.
+        AudioManager.InitializeAsync().ContinueWith(_ => Dispatcher.Dispatch(() =>
         {
-            AudioManager.StartMusic();
-        });
+            if (_pageActive)
+                AudioManager.StartMusic();
+        }));
         YetiSpriteAssets.InitializeAsync();
         AudioManager.StartMusic();
 

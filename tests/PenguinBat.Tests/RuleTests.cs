@@ -50,7 +50,9 @@ public class RuleTests
         // Gravity alone over the step gives an impact of 4.9, so the soft landing starts rising.
         var soft = new PenguinHead { Y = PhysicsEngine.HeadRadius, VX = 10f, VY = 3.8f };
         _physics.UpdateHead(soft, dt);
-        Assert.Equal(10f * air * MathF.Pow(PhysicsEngine.RollingFrictionX, dt), soft.VX, 3);
+        Assert.Equal(10f * air * MathF.Pow(1f - PhysicsEngine.RollingFrictionX, dt), soft.VX, 3);
+        // Rolling brakes far less than a hard landing.
+        Assert.True(soft.VX > hard.VX);
     }
 
     [Fact]

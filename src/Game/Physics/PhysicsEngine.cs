@@ -54,8 +54,9 @@ public sealed class PhysicsEngine
             }
 
             // Ground friction
-            float friction = impact < 2f ? RollingFrictionX : GroundFrictionX;
-            // Per-second factor: one second on the ground keeps 42% of VX after a hard landing.
+            float friction = impact < 2f ? 1f - RollingFrictionX : GroundFrictionX;
+            // Per-second factor: one second on the ground keeps 42% of VX after a hard landing, and
+            // 94% while rolling.
             head.VX *= MathF.Pow(friction, dt);
             head.IsOnGround = true;
         }
