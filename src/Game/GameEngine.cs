@@ -168,24 +168,22 @@ public sealed class GameEngine
 
     private void LaunchHead(float penguinY)
     {
-        const float idealY = 1.8f;
-        float error = penguinY - idealY;
+        float error = penguinY - PhysicsEngine.OptimalHitY;
         float angleDeg = 25f + (float)_rng.NextDouble() * 30f;
         // Factor drops 0.15 per meter away from 1.8, floored at 0.4; at Y=3.8 the error is 2,
         // giving 0.7.
         float factor = Math.Clamp(1f - Math.Abs(error) * 0.15f, 0.4f, 1f);
 
         const float baseSpeed = 5f * 8.32f;
-        const float maxFlightSpeed = 35f;
         float speed = baseSpeed * factor;
         float rad = angleDeg * MathF.PI / 180f;
         // Power maps factor 0.4..1 onto 1.0..1.2, so a perfect hit adds 20% horizontal speed on
         // top of the higher base speed.
-        float power = 1f + (0.2f * (factor - 0.4f) / 0.6f);
+        float power = 1f + (PhysicsEngine.VxPerfectBonus * (factor - 0.4f) / 0.6f);
 
-        Head.VX = speed * MathF.Cos(rad) * 1.3f * power;
+        Head.VX = speed * MathF.Cos(rad) * PhysicsEngine.VxBoost * power;
         // Only vertical speed is capped; horizontal speed is left uncapped.
-        Head.VY = MathF.Min(speed * MathF.Sin(rad), maxFlightSpeed);
+        Head.VY = MathF.Min(speed * MathF.Sin(rad), PhysicsEngine.MaxLaunchVY);
 
         Head.X = Penguin.X + 0.3f;
         Head.Y = penguinY;
@@ -330,13 +328,13 @@ public sealed class GameEngine
 
             mine.Trigger();
 
-            float cap = 35f * mine.PowerMultiplier;
+            float cap = PhysicsEngine.MaxLaunchVY * mine.PowerMultiplier;
             float totalVel = MathF.Sqrt(Head.VX * Head.VX + Head.VY * Head.VY) * 1.2f;
             // Launch speed is 1.2 times the current speed times strength, held within 10..40 so
             // slow heads still get a real kick.
-            float launchVel = Math.Clamp(totalVel * mine.Strength, 10f, 40f);
+            float launchVel = Math.Clamp(totalVel * mine.Strength, 10f, PhysicsEngine.MaxMineSpeed);
             float angle = (25f + (float)_rng.NextDouble() * 30f) * MathF.PI / 180f;
-            float newVX = launchVel * MathF.Cos(angle) * mine.PowerMultiplier * 1.3f;
+            float newVX = launchVel * MathF.Cos(angle) * mine.PowerMultiplier * PhysicsEngine.VxBoost;
             float newVY = launchVel * MathF.Sin(angle) * mine.PowerMultiplier;
 
             // Capping VY scales VX by the same ratio, keeping the launch angle while limiting
