@@ -709,24 +709,24 @@ public sealed class GameRenderer
 
     private static void DrawHUD(SKCanvas canvas, float width, float height, GameData data)
     {
-        using var textOutline = CreateTextPaint(28, SKColors.Black, SKTextAlign.Right);
-        using var textInside = CreateTextPaint(28, SKColors.White, SKTextAlign.Right);
+        using var textShadow = CreateTextPaint(28, SKColors.Black, SKTextAlign.Right);
+        using var textFill = CreateTextPaint(28, SKColors.White, SKTextAlign.Right);
         string distanceText = $"DISTANCE {data.Distance:F1} m";
         // The black copy is drawn 2 px lower and to the right first, giving the white text a drop
         // shadow.
-        canvas.DrawText(distanceText, width - 22 + 2, 44, textOutline);
-        canvas.DrawText(distanceText, width - 22, 42, textInside);
+        canvas.DrawText(distanceText, width - 22 + 2, 44, textShadow);
+        canvas.DrawText(distanceText, width - 22, 42, textFill);
 
         // The tap prompt appears only before the swing, in the WaitingFirstTap and PenguinFalling
         // phases.
         if (data.Phase is GamePhase.WaitingFirstTap or GamePhase.PenguinFalling)
         {
-            using var promptOutline = CreateTextPaint(34, new SKColor(247, 211, 84), SKTextAlign.Center, true);
-            using var promptInside = CreateTextPaint(34, SKColors.Black, SKTextAlign.Center, true);
+            using var promptFill = CreateTextPaint(34, new SKColor(247, 211, 84), SKTextAlign.Center, true);
+            using var promptShadow = CreateTextPaint(34, SKColors.Black, SKTextAlign.Center, true);
             // The black text is drawn offset first and the yellow text over it, giving the prompt
             // a shadow.
-            canvas.DrawText("TAP!", width / 2f + 2, 80, promptInside);
-            canvas.DrawText("TAP!", width / 2f, 78, promptOutline);
+            canvas.DrawText("TAP!", width / 2f + 2, 80, promptShadow);
+            canvas.DrawText("TAP!", width / 2f, 78, promptFill);
         }
     }
 
@@ -735,12 +735,12 @@ public sealed class GameRenderer
         using var shade = new SKPaint { Color = new SKColor(0, 0, 0, 124) };
         canvas.DrawRect(SKRect.Create(width, height), shade);
 
-        using var titleOutline = CreateTextPaint(58, new SKColor(247, 211, 84), SKTextAlign.Center, true);
-        using var titleInside = CreateTextPaint(58, SKColors.Black, SKTextAlign.Center, true);
+        using var titleFill = CreateTextPaint(58, new SKColor(247, 211, 84), SKTextAlign.Center, true);
+        using var titleShadow = CreateTextPaint(58, SKColors.Black, SKTextAlign.Center, true);
         using var bodyPaint = CreateTextPaint(30, SKColors.White, SKTextAlign.Center, true);
 
-        canvas.DrawText("YETTI-BASEBALL", width / 2 + 3, height * 0.28f + 3, titleInside);
-        canvas.DrawText("YETTI-BASEBALL", width / 2, height * 0.28f, titleOutline);
+        canvas.DrawText("YETTI-BASEBALL", width / 2 + 3, height * 0.28f + 3, titleShadow);
+        canvas.DrawText("YETTI-BASEBALL", width / 2, height * 0.28f, titleFill);
 
         // The prompt blinks by half-seconds. (int)(t*2) is even for 0–0.5 s, so it shows then and
         // hides for 0.5–1 s.
