@@ -496,7 +496,7 @@ public sealed class GameRenderer
         // The head's half size is fixed in metres and scales with the screen like everything else.
         float halfW = 0.1652f * scale;
         float halfH = 0.364f * scale;
-        float noseLength = halfW * 1.85f;
+        float beakLength = halfW * 1.85f;
 
         // Blood trail from collision/launch behind the head
         float speed = MathF.Sqrt(head.VX * head.VX + head.VY * head.VY);
@@ -532,10 +532,10 @@ public sealed class GameRenderer
         using var blood = new SKPaint { Color = new SKColor(100, 4, 4, 250), IsAntialias = true };
         using var flesh = new SKPaint { Color = new SKColor(205, 18, 18, 240), IsAntialias = true };
         using var fleshCut = new SKPaint { Color = new SKColor(235, 222, 190), IsAntialias = true };
-        using var hair = new SKPaint { Color = new SKColor(20, 18, 24), IsAntialias = true };
-        using var beard = new SKPaint { Color = new SKColor(244, 244, 240), IsAntialias = true };
-        using var nose = new SKPaint { Color = new SKColor(255, 152, 12), IsAntialias = true };
-        using var noseShadow = new SKPaint { Color = new SKColor(172, 78, 0), IsAntialias = true, Style = SKPaintStyle.Stroke, StrokeWidth = 2f };
+        using var plumage = new SKPaint { Color = new SKColor(20, 18, 24), IsAntialias = true };
+        using var face = new SKPaint { Color = new SKColor(244, 244, 240), IsAntialias = true };
+        using var beak = new SKPaint { Color = new SKColor(255, 152, 12), IsAntialias = true };
+        using var beakShadow = new SKPaint { Color = new SKColor(172, 78, 0), IsAntialias = true, Style = SKPaintStyle.Stroke, StrokeWidth = 2f };
         using var eye = new SKPaint { Color = SKColors.White, IsAntialias = true };
         using var pupil = new SKPaint { Color = new SKColor(10, 8, 14), IsAntialias = true };
         using var sparkle = new SKPaint { Color = SKColors.White, IsAntialias = true };
@@ -570,19 +570,19 @@ public sealed class GameRenderer
         canvas.DrawOval(new SKRect(halfW * 0.24f, halfH * 0.64f, halfW * 0.52f, halfH * 0.7f), blood);
 
         // Dark head
-        canvas.DrawOval(new SKRect(-halfW, -halfH, halfW, halfH * 0.5f), hair);
+        canvas.DrawOval(new SKRect(-halfW, -halfH, halfW, halfH * 0.5f), plumage);
 
         // White face
-        canvas.DrawOval(new SKRect(-halfW * 0.05f, -halfH * 0.74f, halfW * 0.9f, halfH * 0.42f), beard);
+        canvas.DrawOval(new SKRect(-halfW * 0.05f, -halfH * 0.74f, halfW * 0.9f, halfH * 0.42f), face);
 
         // Beak
-        using var noseRing = new SKPath();
-        noseRing.MoveTo(halfW * 0.78f, -halfH * 0.26f);
-        noseRing.LineTo(halfW + noseLength, -halfH * 0.06f);
-        noseRing.LineTo(halfW * 0.78f, halfH * 0.14f);
-        noseRing.Close();
-        canvas.DrawPath(noseRing, nose);
-        canvas.DrawLine(halfW * 0.8f, -halfH * 0.06f, halfW + noseLength * 0.9f, -halfH * 0.06f, noseShadow);
+        using var beakPath = new SKPath();
+        beakPath.MoveTo(halfW * 0.78f, -halfH * 0.26f);
+        beakPath.LineTo(halfW + beakLength, -halfH * 0.06f);
+        beakPath.LineTo(halfW * 0.78f, halfH * 0.14f);
+        beakPath.Close();
+        canvas.DrawPath(beakPath, beak);
+        canvas.DrawLine(halfW * 0.8f, -halfH * 0.06f, halfW + beakLength * 0.9f, -halfH * 0.06f, beakShadow);
 
         canvas.DrawCircle(halfW * 0.36f, -halfH * 0.42f, halfW * 0.26f, eye);
         canvas.DrawCircle(halfW * 0.4f, -halfH * 0.4f, halfW * 0.16f, pupil);
