@@ -374,17 +374,17 @@ public sealed class GameRenderer
         }
 
         // Left arm with claws
-        float handleStartX = x - shoulderR + 0.12f * scale;
-        float handleTopY = gnd - totalH * 0.88f;
-        var handle = new SKRect(handleStartX - totalH * 0.14f, handleTopY, handleStartX, handleTopY + totalH * 0.6f);
-        canvas.DrawRoundRect(handle, 12, 12, armFur);
-        float hiltY = handleTopY + totalH * 0.6f;
+        float armRightX = x - shoulderR + 0.12f * scale;
+        float armTopY = gnd - totalH * 0.88f;
+        var arm = new SKRect(armRightX - totalH * 0.14f, armTopY, armRightX, armTopY + totalH * 0.6f);
+        canvas.DrawRoundRect(arm, 12, 12, armFur);
+        float armBottomY = armTopY + totalH * 0.6f;
         for (int i = -1; i <= 1; i++)
         {
             // Three claws are spread around the middle of the hanging arm. i of -1, 0 and 1 also
             // angles each claw outward.
-            float hx = handleStartX - totalH * 0.07f + i * totalH * 0.045f;
-            canvas.DrawLine(hx, hiltY, hx + i * 4 - 2, hiltY + 12, furOutline);
+            float clawX = armRightX - totalH * 0.07f + i * totalH * 0.045f;
+            canvas.DrawLine(clawX, armBottomY, clawX + i * 4 - 2, armBottomY + 12, furOutline);
         }
 
         // Chest
@@ -408,14 +408,14 @@ public sealed class GameRenderer
         }
 
         // Brow
-        float mouthY = headCY - headR * 0.18f;
-        using var mouth = new SKPath();
-        mouth.MoveTo(x - headR * 0.88f, mouthY + headR * 0.2f);
-        mouth.CubicTo(x - headR * 0.28f, mouthY - headR * 0.24f, x + headR * 0.28f, mouthY - headR * 0.24f, x + headR * 0.88f, mouthY + headR * 0.2f);
-        mouth.LineTo(x + headR * 0.8f, mouthY + headR * 0.4f);
-        mouth.CubicTo(x + headR * 0.24f, mouthY + headR * 0.04f, x - headR * 0.24f, mouthY + headR * 0.04f, x - headR * 0.8f, mouthY + headR * 0.4f);
-        mouth.Close();
-        canvas.DrawPath(mouth, yetiMouth);
+        float browY = headCY - headR * 0.18f;
+        using var brow = new SKPath();
+        brow.MoveTo(x - headR * 0.88f, browY + headR * 0.2f);
+        brow.CubicTo(x - headR * 0.28f, browY - headR * 0.24f, x + headR * 0.28f, browY - headR * 0.24f, x + headR * 0.88f, browY + headR * 0.2f);
+        brow.LineTo(x + headR * 0.8f, browY + headR * 0.4f);
+        brow.CubicTo(x + headR * 0.24f, browY + headR * 0.04f, x - headR * 0.24f, browY + headR * 0.04f, x - headR * 0.8f, browY + headR * 0.4f);
+        brow.Close();
+        canvas.DrawPath(brow, yetiMouth);
 
         float eyeY = headCY + headR * 0.14f;
         canvas.DrawCircle(x - headR * 0.38f, eyeY, headR * 0.115f, yetiInk);
@@ -438,22 +438,22 @@ public sealed class GameRenderer
         for (int side = -1; side <= 1; side += 2)
         {
             float tx = x + side * jawW * 0.48f;
-            using var tongue = new SKPath();
-            tongue.MoveTo(tx - headR * 0.12f, jawY - jawH + 2);
-            tongue.LineTo(tx, jawY + jawH * 0.55f);
-            tongue.LineTo(tx + headR * 0.12f, jawY - jawH + 2);
-            tongue.Close();
-            canvas.DrawPath(tongue, yetiTooth);
+            using var fang = new SKPath();
+            fang.MoveTo(tx - headR * 0.12f, jawY - jawH + 2);
+            fang.LineTo(tx, jawY + jawH * 0.55f);
+            fang.LineTo(tx + headR * 0.12f, jawY - jawH + 2);
+            fang.Close();
+            canvas.DrawPath(fang, yetiTooth);
         }
         for (int side = -1; side <= 1; side += 2)
         {
             float tx = x + side * jawW * 0.22f;
-            using var tongue = new SKPath();
-            tongue.MoveTo(tx - headR * 0.07f, jawY - jawH + 2);
-            tongue.LineTo(tx, jawY + jawH * 0.3f);
-            tongue.LineTo(tx + headR * 0.07f, jawY - jawH + 2);
-            tongue.Close();
-            canvas.DrawPath(tongue, yetiTooth);
+            using var fang = new SKPath();
+            fang.MoveTo(tx - headR * 0.07f, jawY - jawH + 2);
+            fang.LineTo(tx, jawY + jawH * 0.3f);
+            fang.LineTo(tx + headR * 0.07f, jawY - jawH + 2);
+            fang.Close();
+            canvas.DrawPath(fang, yetiTooth);
         }
 
         // Arm and club on the right flank, rotating together with the swing
@@ -477,12 +477,12 @@ public sealed class GameRenderer
         for (int ti = 0; ti < 5; ti++)
         {
             float bx = 0.2f * scale + ti * 0.2f * scale;
-            using var band = new SKPath();
-            band.MoveTo(bx, -0.12f * scale);
-            band.LineTo(bx + 0.05f * scale, -0.26f * scale);
-            band.LineTo(bx + 0.1f * scale, -0.12f * scale);
-            band.Close();
-            canvas.DrawPath(band, furHighlight);
+            using var spike = new SKPath();
+            spike.MoveTo(bx, -0.12f * scale);
+            spike.LineTo(bx + 0.05f * scale, -0.26f * scale);
+            spike.LineTo(bx + 0.1f * scale, -0.12f * scale);
+            spike.Close();
+            canvas.DrawPath(spike, furHighlight);
         }
 
         canvas.Restore();
