@@ -331,10 +331,8 @@ public sealed class GameRenderer
         using var yetiSide = new SKPaint { Color = new SKColor(126, 162, 198), IsAntialias = true };
         using var yetiInk = new SKPaint { Color = new SKColor(46, 70, 98), IsAntialias = true };
         using var yetiMouth = new SKPaint { Color = new SKColor(8, 6, 12), IsAntialias = true };
-        using var yetiTongue = new SKPaint { Color = new SKColor(212, 22, 22), IsAntialias = true };
         using var yetiTooth = new SKPaint { Color = new SKColor(236, 230, 208), IsAntialias = true };
         using var armFur = new SKPaint { Color = new SKColor(208, 232, 252), IsAntialias = true };
-        using var clubWood = new SKPaint { Color = new SKColor(116, 73, 40), IsAntialias = true };
         using var clubTape = new SKPaint { Color = new SKColor(188, 188, 188), IsAntialias = true };
         using var furOutline = new SKPaint { Color = new SKColor(78, 88, 100), IsAntialias = true, Style = SKPaintStyle.Stroke, StrokeWidth = 2f };
         using var furHighlight = new SKPaint { Color = new SKColor(188, 216, 242), IsAntialias = true, Style = SKPaintStyle.Stroke, StrokeWidth = 2.5f, StrokeCap = SKStrokeCap.Round };
